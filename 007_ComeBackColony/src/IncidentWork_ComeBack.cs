@@ -1,0 +1,286 @@
+using RimWorld;
+using RimWorld.Planet;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Verse;
+using Verse.AI.Group;
+
+namespace ComeBackColony
+{
+    /// <summary>
+    /// Picks a colonist held by another faction, frees them and brings them home by walking in with
+    /// skill-based loot or by a psychic skip.
+    /// </summary>
+    public class IncidentWork_ComeBack : IncidentWorker
+    {
+        /// <summary>
+        /// Shared between CanFireNowSub and TryExecuteWorker, so the colonist chosen during the
+        /// check is the one that returns.
+        /// </summary>
+        private static List<PawnBackData> candidates = new();
+
+        private const int TimeoutTicks = 60000;
+
+        protected override bool CanFireNowSub(IncidentParms parms)
+        {
+            return RandomKidnappedColonist() != null && base.CanFireNowSub(parms);
+        }
+
+        public override float BaseChanceThisGame
+        {
+            get
+            {
+                List<Pawn> list = new List<Pawn>();
+                
+                var allFactions = Find.FactionManager.AllFactionsListForReading;
+                for (int i = 0; i < allFactions.Count; i++)
+                {
+                    var kidnappedPawns = allFactions[i].kidnapped.KidnappedPawnsListForReading;
+                    for (int j = 0; j < kidnappedPawns.Count; j++)
+                    {
+                        var pawn = kidnappedPawns[j];
+                        if (pawn.Faction == Faction.OfPlayer && pawn.RaceProps.Humanlike)
+                        {
+                            list.Add(pawn);
+                        }
+                    }
+                }
+
+                // Zero weight when no humanlike player colonist is held, so the incident is never
+                // drawn then.
+                if (!list.Any<Pawn>())
+                {
+                    return 0f;
+                }
+
+                return base.BaseChanceThisGame;
+            }
+        }
+
+        protected override bool TryExecuteWorker(IncidentParms parms)
+        {
+            Map map = (Map)parms.target;
+            PawnBackData pawmData = RandomKidnappedColonist();
+            if (pawmData == null || pawmData.pawm == null) return false;
+            // Clearing here drops the cached pick, so the next firing chooses again.
+            candidates.Clear();
+            
+            Faction faction = FactionWhichKidnapped(pawmData.pawm);
+            // Taken off the kidnapped list before spawning, so the colonist is held and on the map
+            // at no point at once.
+            faction.kidnapped.RemoveKidnappedPawn(pawmData.pawm);
+            var pawns = map.mapPawns.FreeColonists;
+            foreach (var item in pawns)
+            {
+                item.needs.mood.thoughts.memories.TryGainMemory(ThoughtDef.Named("CBC_HappyWithComing"));
+            }
+            
+            if (pawmData.skill != null)
+            {
+                // The Pawn is wrapped by the implicit conversion into a new PawnBackData holding
+                // only the pawn.
+                ComeBack(pawmData.pawm, pawmData.skill, map);
+            }
+            else
+            {
+                ComeBackBySkip(pawmData.pawm, pawmData.ability, map);
+            }
+
+            return true;
+        }
+
+        public void ComeBack(PawnBackData pawn, SkillDef skill, Map map)
+        {
+            // Social yields an empty list, so nothing is added to the inventory.
+            List<Thing> loots = GetLoots(skill);
+            if (loots.Any<Thing>())
+            {
+                pawn.pawm.inventory.innerContainer.TryAddRangeOrTransfer(loots, true, false);
+            }
+            IntVec3 intVec;
+            // When no entry cell is found, nothing is spawned and no letter is sent.
+            if (RCellFinder.TryFindRandomPawnEntryCell(out intVec, map, 0.6f, false, (Predicate<IntVec3>)null))
+            {
+                GenSpawn.Spawn(pawn.pawm, intVec, map);
+                
+                Faction friend = Find.FactionManager.RandomNonHostileFaction();
+                if (skill == SkillDefOf.Social)
+                {
+                    // The recruit is generated for the player faction and spawns on the same entry
+                    // cell.
+                    var item = (Pawn)GenSpawn.Spawn(PawnGenerator.GeneratePawn(PawnKindDefOf.Villager, Find.FactionManager.OfPlayer), intVec, map);
+                    Find.LetterStack.ReceiveLetter("PawnComeBackColony".Translate(pawn.pawm.Label), ("PawnBack_" + skill.defName).Translate().Formatted(pawn.pawm.Named("Backer"), item.Named("Backer2")), LetterDefOf.PositiveEvent, pawn.pawm);
+                }
+                else
+                {
+                    Find.LetterStack.ReceiveLetter("PawnComeBackColony".Translate(pawn.pawm.Label), ("PawnBack_" + skill.defName).Translate().Formatted(pawn.pawm.Named("Backer"), friend.Named("Faction")), LetterDefOf.PositiveEvent, pawn.pawm);
+                }
+            }
+        }
+
+        public List<Thing> GetLoots(SkillDef skill)
+        {
+            List<Thing> loots = new List<Thing>();
+            switch (skill.defName)
+            {
+                case "Melee":
+                    var thing = ThingMaker.MakeThing(ThingDefOf.Pemmican);
+                    thing.stackCount = 75;
+                    loots.Add(thing);
+                    break;
+                case "Intellectual":
+                    loots.Add(BookUtility.MakeBook(ArtGenerationContext.Outsider));
+                    break;
+                case "Mining":
+                    List<ThingDefCountClass> nn = new();
+                    nn.Add(new(ThingDefOf.Steel, 75));
+                    nn.Add(new(ThingDefOf.Silver, 250));
+                    nn.Add(new(ThingDefOf.ComponentIndustrial, 10));
+                    nn.Add(new(ThingDefOf.Plasteel, 20));
+                    nn.Add(new(ThingDefOf.Gold, 10));
+                    // One of five equally likely stacks, for example 250 silver.
+                    var n = nn.RandomElement();
+                    Thing thing4 = ThingMaker.MakeThing(n.thingDef);
+                    thing4.stackCount = n.count;
+                    loots.Add(thing4);
+                    break;
+            }
+            return loots;
+        }
+
+        public void ComeBackBySkip(PawnBackData pawn, Ability ability, Map map)
+        {
+            IntVec3 intVec;
+            if (RCellFinder.TryFindRandomPawnEntryCell(out intVec, map, 0.6f, false, (Predicate<IntVec3>)null))
+            {
+                GenSpawn.Spawn(pawn.pawm, intVec, map);
+                // The skip effect is kept alive for TimeoutTicks ticks at the entry cell.
+                ability.AddEffecterToMaintain(EffecterDefOf.Skip_Entry.Spawn(intVec, map, 1f), intVec, TimeoutTicks);
+                Find.LetterStack.ReceiveLetter("PawnComeBackColony".Translate(pawn.pawm.Label), "PawnSkipToHome".Translate().Formatted(pawn.pawm.Named("Backer")), LetterDefOf.PositiveEvent, pawn.pawm);
+            }
+        }
+
+        private PawnBackData RandomKidnappedColonist()
+        {
+            // A candidate already marked back is reused, so repeated calls return the same
+            // colonist until the list is cleared.
+            var cache = candidates.Find(c => c.back);
+            if (cache != null && cache.pawm != null)
+            {
+                return cache;
+            }
+
+            candidates.Clear();
+            var allFactions = Find.FactionManager.AllFactionsListForReading;
+            for (int i = 0; i < allFactions.Count; i++)
+            {
+                var kidnappedPawns = allFactions[i].kidnapped.KidnappedPawnsListForReading;
+                for (int j = 0; j < kidnappedPawns.Count; j++)
+                {
+                    var pawn = kidnappedPawns[j];
+                    if (pawn.Faction == Faction.OfPlayer && pawn.RaceProps.Humanlike)
+                    {
+                        candidates.Add(pawn);
+                    }
+                }
+            }
+            
+            PawnBackData result = null;
+            // With Royalty, a candidate knowing Skip or Farskip wins first; their skill stays
+            // null, which sends them down the skip path.
+            if (ModsConfig.RoyaltyActive)
+            {
+                foreach (var item in candidates)
+                {
+                    Ability ability = item.pawm.abilities.abilities.Find(a => a.def.defName == "Farskip" || a.def.defName == "Skip");
+                    if (ability != null)
+                    {
+                        result = item;
+                        item.back = true;
+                        item.ability = ability;
+                        break;
+                    }
+                }
+            }
+            
+            List<SkillDef> skills = new List<SkillDef>();
+            skills.Add(SkillDefOf.Melee);
+            skills.Add(SkillDefOf.Intellectual);
+            skills.Add(SkillDefOf.Mining);
+            skills.Add(SkillDefOf.Social);
+            // Skills are tried in this order, and every candidate is tried for one skill before
+            // the next. The first success wins.
+            foreach (var skill in skills)
+            {
+                if(result == null)
+                {
+                    foreach (var item in candidates)
+                    {
+                        if (Come(item, skill))
+                        {
+                            result = item;
+                            break;
+                        }
+                    }
+                }
+            }
+
+            // Ransom letters are removed as soon as a colonist is chosen, including when this runs
+            // from CanFireNowSub.
+            if (result != null)
+            {
+                var letters = Find.LetterStack.LettersListForReading;
+                for (int k = 0; k < letters.Count; k++)
+                {
+                    var letter2 = letters[k];
+                    if (letter2 is ChoiceLetter_RansomDemand letter && letter.kidnapped == result.pawm)
+                    {
+                        Find.LetterStack.RemoveLetter(letter);
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        public bool Come(PawnBackData pawn, SkillDef skill)
+        {
+            // Chance is level × 5%: level 10 gives 50%, level 20 gives 100%, level 0 never
+            // succeeds.
+            bool flag = Rand.Chance(pawn.pawm.skills.GetSkill(skill).Level * 0.05f);
+            if (flag)
+            {
+                pawn.skill = skill;
+                pawn.back = true;
+                return true;
+            }
+            return false;
+        }
+
+        private Faction FactionWhichKidnapped(Pawn pawn)
+        {
+            return Find.FactionManager.AllFactionsListForReading.Find(x => x.kidnapped.KidnappedPawnsListForReading.Contains(pawn));
+        }
+    }
+
+    public class PawnBackData
+    {
+        public Pawn pawm;
+
+        public SkillDef skill;
+
+        public Ability ability;
+
+        /// <summary>
+        /// Marks the chosen candidate and is the key the cache lookup checks.
+        /// </summary>
+        public bool back = false;
+
+        public static implicit operator PawnBackData(Pawn p) => new()
+        {
+            pawm = p
+        };
+    }
+}
