@@ -1,0 +1,13 @@
+// Part of the stand-in for the game: recipes, bills, stats and the bill work giver.
+using RimWorld;
+using System.Collections.Generic;
+using System.Linq;
+using Verse.AI;
+
+namespace Verse;
+
+public partial class Pawn : IBillGiver
+{
+    private BillStack bills;
+    public BillStack BillStack => bills ??= new BillStack(this);
+}

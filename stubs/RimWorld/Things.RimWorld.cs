@@ -1,0 +1,41 @@
+// Part of the stand-in for the game: things, their defs, maps and cells, as plain data.
+using Verse.AI;
+using Verse;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace RimWorld;
+
+public class PlantProperties
+{
+    public float harvestWork;
+}
+
+[Flags]
+public enum FoodTypeFlags { None = 0, Meat = 1, VegetableOrFruit = 2, Meal = 4, Tree = 8, Plant = 16 }
+
+public class IngestibleProperties
+{
+    public FoodTypeFlags foodType;
+}
+
+public class ResourceCounter
+{
+    private readonly Map map;
+    public ResourceCounter(Map map) { this.map = map; }
+    public int GetCount(ThingDef rDef) => map.listerThings.Where(t => t.def == rDef).Sum(t => t.stackCount);
+}
+
+public class GameConditionManager
+{
+    public List<GameConditionDef> active = new List<GameConditionDef>();
+    public bool ConditionIsActive(GameConditionDef def) => active.Contains(def);
+}
+
+public class GameConditionDef : Def { }
+
+public class Building : ThingWithComps { }
+public class Building_Door : Building { }
+public class Building_Bed : Building { }
