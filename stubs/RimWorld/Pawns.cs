@@ -164,5 +164,6 @@ public class HediffSet
 {
     public List<Hediff> hediffs = new List<Hediff>();
     public List<HediffDef> immunities = new List<HediffDef>();
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public bool HasImmunizableNotImmuneHediff() => hediffs.Any(h => h.def.makesImmune && !immunities.Contains(h.def));
 }

@@ -28,15 +28,25 @@ public class JobDriver_Deconstruct : JobDriver
     public override bool TryMakePreToilReservations(bool errorOnFailed) => pawn.Reserve(job.targetA, job);
     protected override IEnumerable<Toil> MakeNewToils()
     {
-        yield return new Toil { defaultCompleteMode = ToilCompleteMode.Delay, defaultDuration = 10, tickAction = TickAction };
+        yield return new Toil { defaultCompleteMode = ToilCompleteMode.Never, tickAction = TickAction };
     }
+    // Each tick adds work; the building comes down once the work reaches its total.
     [MethodImpl(MethodImplOptions.NoInlining)]
-    protected void TickAction() => workDone += 1f;
+    protected void TickAction()
+    {
+        if (++workDone < 10f) return;
+        TargetThingA.Destroy();
+        ReadyForNextToil();
+    }
 }
 
 public class JobGiver_LoadTransporters : ThinkNode_JobGiver
 {
-    protected override Job TryGiveJob(Pawn pawn) => null;
+    protected override Job TryGiveJob(Pawn pawn)
+    {
+        var pod = pawn.Map.listerThings.Find(t => t.def == ThingDef.Named("TransportPod"));
+        return pod == null ? null : JobMaker.MakeJob(DefDatabase<JobDef>.GetNamed("LoadTransporters"), pod);
+    }
 }
 
 public static partial class RCellFinder
@@ -53,5 +63,5 @@ public static class TransporterUtility
     // Filler members: the game's closure names number MakeLordsAsAppropriate eighth in this class.
     private static int filler0, filler1, filler2, filler3, filler4, filler5, filler6;
 
-    public static Verse.AI.Group.Lord MakeLordsAsAppropriate(List<Pawn> pawns) => new Verse.AI.Group.Lord { ownedPawns = pawns.Where(x => x.RaceProps.Humanlike || x.RaceProps.Roamer).ToList() };
+    public static Verse.AI.Group.Lord MakeLordsAsAppropriate(List<Pawn> pawns) => new Verse.AI.Group.Lord { ownedPawns = pawns.Where(x => x.IsColonist).ToList() };
 }

@@ -136,6 +136,7 @@ public class Pawn_NeedsTracker
     public Need_Mood mood = new Need_Mood();
     public Pawn_NeedsTracker(Pawn pawn) { this.pawn = pawn; }
 
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public bool EnjoysOutdoors() => pawn == null || !pawn.story.traits.HasTrait(TraitDefOf.Undergrounder);
 }
 
