@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RimWorld;
+using System.Runtime.CompilerServices;
 
 namespace Verse.AI;
 
@@ -219,6 +220,7 @@ public class Pawn_MindState
     public Pawn_MindState(Pawn pawn) { this.pawn = pawn; }
     public bool AnythingPreventsJoiningColonyIfRescued => pawn.Faction == Faction.OfPlayer || pawn.IsPrisoner;
 
+    [MethodImpl(MethodImplOptions.NoInlining)]
     public void JoinColonyBecauseRescuedBy(Pawn by)
     {
         WillJoinColonyIfRescued = false;

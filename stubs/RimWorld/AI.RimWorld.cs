@@ -3,6 +3,7 @@ using Verse;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 namespace RimWorld;
 
@@ -23,6 +24,7 @@ public class Pawn_GuestTracker
         GuestStatus = guestStatus;
     }
 
+    [MethodImpl(MethodImplOptions.NoInlining)]
     public void Notify_PawnUndowned()
     {
         if (getRescuedThoughtOnUndownedBecauseOfPlayer && pawn.needs?.mood != null)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Verse;
 using Verse.AI;
+using System.Runtime.CompilerServices;
 
 namespace RimWorld;
 
@@ -86,6 +87,7 @@ public abstract class WorkGiver_Scanner : WorkGiver
 public class WorkGiver_DoBill : WorkGiver_Scanner
 {
     // The job for the first bill of the giver that the pawn may do.
+    [MethodImpl(MethodImplOptions.NoInlining)]
     public override Job JobOnThing(Pawn pawn, Thing thing, bool forced = false)
     {
         if (!(thing is IBillGiver giver)) return null;
