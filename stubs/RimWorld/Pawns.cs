@@ -108,6 +108,7 @@ public class Pawn_InventoryTracker
         foreach (var t in innerContainer.ToList()) innerContainer.TryDrop(t, pos, pawn.MapHeld);
     }
 
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public IEnumerable<Gizmo> GetGizmos()
     {
         yield break;
