@@ -94,4 +94,4 @@ public class WorkGiver_DoBill : WorkGiver_Scanner
     }
 }
 
-[DefOf] public static class JobDefOf { public static JobDef DoBill, Equip; }
+[DefOf] public static class JobDefOf { public static JobDef DoBill, Equip, TakeInventory; }

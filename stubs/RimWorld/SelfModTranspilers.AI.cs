@@ -1,7 +1,4 @@
 // Part of the stand-in for the game: the methods SelfMod's transpilers rewrite (S3, S4, S7, S8, S9, S18).
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using Verse;
 
 namespace Verse.AI;
@@ -11,10 +8,22 @@ public static class Toils_Recipe
     // Filler members: the game's closure names number FinishRecipeAndStartStoringProduct fourth in this class.
     private static int filler0, filler1, filler2;
 
-    public static Toil FinishRecipeAndStartStoringProduct(TargetIndex productIndex = TargetIndex.A)
+    // The recipe's worker learns its work skill; the products are made at its feet and the last becomes target B, to be stored.
+    public static Toil FinishRecipeAndStartStoringProduct()
     {
         var toil = new Toil();
-        toil.initAction = () => toil.actor.records.Increment(null);
+        toil.initAction = () =>
+        {
+            Pawn actor = toil.actor;
+            RecipeDef recipe = actor.jobs.curJob.bill.recipe;
+            if (recipe.workSkill != null) actor.skills.GetSkill(recipe.workSkill).Learn(recipe.workAmount);
+            foreach (var p in recipe.products)
+            {
+                Thing product = ThingMaker.MakeThing(p.thingDef);
+                product.stackCount = p.count;
+                actor.jobs.curJob.targetB = GenSpawn.Spawn(product, actor.Position, actor.Map);
+            }
+        };
         return toil;
     }
 }
