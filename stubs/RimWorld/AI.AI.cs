@@ -105,7 +105,7 @@ public class Pawn_PathFollower
     private readonly Pawn pawn;
     public Pawn_PathFollower(Pawn pawn) { this.pawn = pawn; }
 
-    // Walking arrives at once: the pawn stands on the cell, or beside it for a touch.
+    // Walking arrives at once: the pawn stands on the cell, or beside it for a touch; traps there spring.
     public void StartPath(LocalTargetInfo dest, PathEndMode peMode)
     {
         var map = pawn.Map;
@@ -113,6 +113,7 @@ public class Pawn_PathFollower
         if (peMode != PathEndMode.OnCell) cell.x += 1;
         pawn.DeSpawn();
         GenSpawn.Spawn(pawn, cell, map);
+        foreach (var trap in cell.GetThingList(map).OfType<Building_Trap>().ToList()) trap.Spring(pawn);
     }
 }
 
