@@ -155,6 +155,8 @@ public class HediffCompProperties
     public System.Type compClass;
 }
 
+public class HediffComp { }
+
 public class Hediff
 {
     public HediffDef def;
