@@ -156,6 +156,8 @@ public class HediffCompProperties
     public System.Type compClass;
 }
 
+public class HediffComp { }
+
 public class Hediff
 {
     public HediffDef def;
