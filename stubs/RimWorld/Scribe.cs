@@ -50,8 +50,7 @@ public static class Scribe_Values
     {
         if (Scribe.mode == LoadSaveMode.Saving)
         {
-            var el = Scribe.node.AppendChild(Scribe.node.OwnerDocument.CreateElement(label));
-            el.InnerText = value is Color c ? $"RGBA({c.r.ToString(CultureInfo.InvariantCulture)}, {c.g.ToString(CultureInfo.InvariantCulture)}, {c.b.ToString(CultureInfo.InvariantCulture)}, {c.a.ToString(CultureInfo.InvariantCulture)})" : System.Convert.ToString(value, CultureInfo.InvariantCulture);
+            Scribe.node.AppendChild(Scribe.node.OwnerDocument.CreateElement(label)).InnerText = System.Convert.ToString(value, CultureInfo.InvariantCulture);
         }
         else if (Scribe.mode == LoadSaveMode.LoadingVars)
         {

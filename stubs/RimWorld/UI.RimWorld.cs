@@ -1,9 +1,8 @@
-// Part of the stand-in for the game: widgets that record what they would draw, one input hook, and the schedule tab.
+// Part of the stand-in for the game: time assignments, pawn tables and the schedule tab.
 using Verse;
-using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 namespace RimWorld;
@@ -43,6 +42,7 @@ public abstract class MainTabWindow_PawnTable : MainTabWindow
 {
     private PawnTable table;
     protected abstract PawnTableDef PawnTableDef { get; }
+    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetDirty() => table = null;
     public override void DoWindowContents(Rect fillRect)
     {
@@ -53,6 +53,7 @@ public abstract class MainTabWindow_PawnTable : MainTabWindow
 
 public class MainTabWindow_Schedule : MainTabWindow_PawnTable
 {
-    protected override PawnTableDef PawnTableDef => DefDatabase<PawnTableDef>.GetNamed("Restrict");
+    protected override PawnTableDef PawnTableDef => DefDatabase<PawnTableDef>.GetNamed("Schedule");
+    [MethodImpl(MethodImplOptions.NoInlining)]
     public override void DoWindowContents(Rect fillRect) => base.DoWindowContents(fillRect);
 }

@@ -2,13 +2,11 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
-using RimWorld;
 using UnityEngine;
 
 namespace Verse;
 
-public enum GameFont { Tiny, Small, Medium }
+public enum GameFont { Small }
 
 public static class Text
 {
@@ -71,12 +69,11 @@ public static class Widgets
 
     public static void TextFieldNumeric<T>(Rect rect, ref T val, ref string buffer, float min = 0f, float max = 1e9f) where T : struct
     {
+        // The field shows its buffer and reads it back into the value each frame, clamped.
+        if (TypeInto.Remove(fields++, out string typed)) buffer = typed;
         buffer ??= Convert.ToString(val, CultureInfo.InvariantCulture);
-        if (TypeInto.Remove(fields++, out string typed) && float.TryParse(typed, NumberStyles.Float, CultureInfo.InvariantCulture, out float f))
-        {
+        if (float.TryParse(buffer, NumberStyles.Float, CultureInfo.InvariantCulture, out float f))
             val = (T)Convert.ChangeType(Math.Clamp(f, min, max), typeof(T), CultureInfo.InvariantCulture);
-            buffer = Convert.ToString(val, CultureInfo.InvariantCulture);
-        }
         Record("TextField", rect, buffer);
     }
 
@@ -103,8 +100,11 @@ public static class Widgets
 
 public static class GenColor
 {
-    public static Color FromHex(string hex) => new Color(
-        int.Parse(hex.Substring(0, 2), NumberStyles.HexNumber) / 255f, int.Parse(hex.Substring(2, 2), NumberStyles.HexNumber) / 255f, int.Parse(hex.Substring(4, 2), NumberStyles.HexNumber) / 255f);
+    public static Color FromHex(string hex)
+    {
+        float F(int i) => Convert.ToInt32(hex.Substring(i, 2), 16) / 255f;
+        return new Color(F(0), F(2), F(4));
+    }
 }
 
 public static class BaseContent

@@ -9,8 +9,7 @@ public struct Color
     public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public static Color black => new Color(0f, 0f, 0f);
     public static Color white => new Color(1f, 1f, 1f);
-    public static Color red => new Color(1f, 0f, 0f);
-    public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
+    public override string ToString() => FormattableString.Invariant($"RGBA({r}, {g}, {b}, {a})");
 
     public static void RGBToHSV(Color c, out float h, out float s, out float v)
     {
@@ -45,7 +44,6 @@ public struct Rect
     public float xMax { get => x + width; set => width = value - x; }
     public float yMin { get => y; set { height += y - value; y = value; } }
     public float yMax { get => y + height; set => height = value - y; }
-    public override string ToString() => $"(x:{x}, y:{y}, width:{width}, height:{height})";
 }
 
 public class Texture { public string name; }
