@@ -76,6 +76,7 @@ namespace ScheduleClock
             { 
                 Recache(__instance);
             }
+            if (!cached) return;
             
             // For example, 18:00 gives 0.75, so the line sits three quarters across the timetable
             // column.
