@@ -9,6 +9,7 @@ public struct Color
     public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public static Color black => new Color(0f, 0f, 0f);
     public static Color white => new Color(1f, 1f, 1f);
+    public static Color red => new Color(1f, 0f, 0f);
     public override string ToString() => FormattableString.Invariant($"RGBA({r}, {g}, {b}, {a})");
 
     public static void RGBToHSV(Color c, out float h, out float s, out float v)
