@@ -44,6 +44,7 @@ public class ScheduleClockTests
         Draw(mod.DoSettingsWindowContents);
         var bar = Draw(mod.DoSettingsWindowContents);
         Assert.Equal("JoySleepWorkAnythingWhiteTex", string.Concat(bar.Select(d => d.text).Distinct()));
+        Assert.Equal(bar[0].rect.xMax, bar[^2].rect.x, 3);
         Assert.Equal((new Rect(bar[0].rect.x + bar[0].rect.width / 4, 66, 10, 100), new Color(0.5f, 0, 0)), (bar[^1].rect, bar[^1].color));
     });
 

@@ -237,7 +237,7 @@ namespace ScheduleClock
                     // GUI.color tints WhiteTex, so this sets the divider colour.
                     GUI.color = GenColor.FromHex("15191d");
 
-                    float step = schedule_rect.width / 20f;
+                    float step = schedule_rect.width / 24f;
 
                     for (int i = 0; i <= 24; ++i)
                     {
