@@ -1,10 +1,9 @@
 // Part of the stand-in for the game: jobs, toils, reservations, designations and think trees, run plainly.
-using Verse;
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using RimWorld;
 using System.Runtime.CompilerServices;
+using System;
+using RimWorld;
 
 namespace Verse.AI;
 

@@ -1,9 +1,7 @@
 // Part of the stand-in for the game: jobs, toils, reservations, designations and think trees, run plainly.
-using Verse;
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using Verse;
 
 namespace RimWorld;
 

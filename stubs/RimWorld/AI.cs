@@ -1,8 +1,7 @@
 // Part of the stand-in for the game: jobs, toils, reservations, designations and think trees, run plainly.
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using RimWorld;
+using System;
 
 namespace Verse;
 

@@ -1,9 +1,9 @@
 // Part of the stand-in for the game: recipes, bills, stats and the bill work giver.
 using System.Collections.Generic;
 using System.Linq;
-using Verse;
-using Verse.AI;
 using System.Runtime.CompilerServices;
+using Verse.AI;
+using Verse;
 
 namespace RimWorld;
 

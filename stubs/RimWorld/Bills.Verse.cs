@@ -1,8 +1,6 @@
 // Part of the stand-in for the game: recipes, bills, stats and the bill work giver.
-using RimWorld;
-using System.Collections.Generic;
 using System.Linq;
-using Verse.AI;
+using RimWorld;
 
 namespace Verse;
 

@@ -1,8 +1,7 @@
 // Part of the stand-in for the game: defs, the def database, logging, translation and mod classes.
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System;
 
 namespace RimWorld;
 

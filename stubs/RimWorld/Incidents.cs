@@ -1,6 +1,6 @@
 // Part of the stand-in for the game: incidents, entry cells, books and temperatures.
-using System;
 using System.Linq;
+using System;
 using Verse;
 
 namespace RimWorld;

@@ -1,6 +1,5 @@
 // Part of the stand-in for the game: the lord that TransporterUtility makes.
 using System.Collections.Generic;
-using Verse;
 
 namespace Verse.AI.Group;
 

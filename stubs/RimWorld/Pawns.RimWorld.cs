@@ -1,8 +1,7 @@
 // Part of the stand-in for the game: pawns, their races and the trackers the mods read.
-using Verse;
 using System.Collections.Generic;
 using System.Linq;
-using Verse.AI;
+using Verse;
 
 namespace RimWorld;
 

@@ -1,6 +1,7 @@
 // Part of the stand-in for the game: pawns, their races and the trackers the mods read.
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using RimWorld;
 using Verse.AI;
 
@@ -108,7 +109,7 @@ public class Pawn_InventoryTracker
         foreach (var t in innerContainer.ToList()) innerContainer.TryDrop(t, pos, pawn.MapHeld);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    [MethodImpl(MethodImplOptions.NoInlining)]
     public IEnumerable<Gizmo> GetGizmos()
     {
         yield break;
@@ -167,6 +168,6 @@ public class HediffSet
 {
     public List<Hediff> hediffs = new List<Hediff>();
     public List<HediffDef> immunities = new List<HediffDef>();
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    [MethodImpl(MethodImplOptions.NoInlining)]
     public bool HasImmunizableNotImmuneHediff() => hediffs.Any(h => h.def.makesImmune && !immunities.Contains(h.def));
 }

@@ -2,8 +2,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Verse;
 using Verse.AI;
+using Verse;
 
 namespace RimWorld;
 

@@ -1,10 +1,10 @@
 // Part of the stand-in for the game: the methods SelfMod's prefixes and postfixes patch (S6, S11, S12, S15-S17, S19).
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Verse;
+using System;
 using Verse.AI;
+using Verse;
 
 namespace RimWorld;
 

@@ -1,5 +1,4 @@
 // Part of the stand-in for the game: the methods SelfMod's transpilers rewrite (S3, S4, S7, S8, S9, S18).
-using Verse;
 
 namespace Verse.AI;
 

@@ -1,9 +1,9 @@
 // Part of the stand-in for the game: the methods SelfMod's transpilers rewrite (S3, S4, S7, S8, S9, S18).
-using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Verse;
+using System;
 using Verse.AI;
+using Verse;
 
 namespace RimWorld;
 

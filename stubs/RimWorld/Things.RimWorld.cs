@@ -1,10 +1,9 @@
 // Part of the stand-in for the game: things, their defs, maps and cells, as plain data.
-using Verse.AI;
-using Verse;
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
+using System;
+using Verse.AI;
+using Verse;
 
 namespace RimWorld;
 

@@ -1,7 +1,7 @@
 // Part of the stand-in for the game: hunting weapons and picking up a weapon (FindAGunDamnIt's think nodes).
 using System.Linq;
-using Verse;
 using Verse.AI;
+using Verse;
 
 namespace RimWorld;
 

@@ -1,9 +1,9 @@
 // Part of the stand-in for the game: time assignments, pawn tables and the schedule tab.
-using Verse;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using Verse;
 
 namespace RimWorld;
 

@@ -1,7 +1,7 @@
 // Part of the stand-in for the game: widgets that record what they would draw, one input hook, and the schedule tab.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System;
 using UnityEngine;
 
 namespace Verse;

@@ -1,9 +1,9 @@
 // Part of the stand-in for the game: the game state behind Find, factions, letters, windows, needs.
-using Verse;
-using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
+using Verse;
 
 namespace RimWorld;
 
@@ -136,7 +136,7 @@ public class Pawn_NeedsTracker
     public Need_Mood mood = new Need_Mood();
     public Pawn_NeedsTracker(Pawn pawn) { this.pawn = pawn; }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    [MethodImpl(MethodImplOptions.NoInlining)]
     public bool EnjoysOutdoors() => pawn == null || !pawn.story.traits.HasTrait(TraitDefOf.Undergrounder);
 }
 

@@ -1,7 +1,6 @@
 // Part of the stand-in for the game: the game state behind Find, factions, letters, windows, needs.
-using System;
 using System.Collections.Generic;
-using System.Linq;
+using System;
 using RimWorld;
 using UnityEngine;
 
