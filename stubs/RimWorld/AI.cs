@@ -40,6 +40,5 @@ public struct LocalTargetInfo
     private IntVec3 cell;
     public static implicit operator LocalTargetInfo(Thing t) => new LocalTargetInfo { Thing = t };
     public static implicit operator LocalTargetInfo(IntVec3 c) => new LocalTargetInfo { cell = c };
-    public bool HasThing => Thing != null;
     public IntVec3 Cell => Thing != null ? Thing.PositionHeld : cell;
 }

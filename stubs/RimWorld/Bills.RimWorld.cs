@@ -80,7 +80,6 @@ public class WorkGiverDef : Def
 public abstract class WorkGiver_Scanner : WorkGiver
 {
     public virtual IEnumerable<Thing> PotentialWorkThingsGlobal(Pawn pawn) => Enumerable.Empty<Thing>();
-    public virtual bool HasJobOnThing(Pawn pawn, Thing t, bool forced = false) => JobOnThing(pawn, t, forced) != null;
     public virtual Job JobOnThing(Pawn pawn, Thing t, bool forced = false) => null;
 }
 

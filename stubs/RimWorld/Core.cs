@@ -86,15 +86,9 @@ public static class NamedArgumentUtility
     public static string Text(object o) => o switch { Thing t => t.LabelShort, Faction f => f.Name, _ => o?.ToString() };
 }
 
-public static class GenText
-{
-    public static string CapitalizeFirst(this string s) => string.IsNullOrEmpty(s) ? s : char.ToUpper(s[0]) + s.Substring(1);
-}
-
 public static class Rand
 {
     private static Random random = new Random();
-    public static int Seed { set => random = new Random(value); }
     public static float Value => (float)random.NextDouble();
     public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
     public static float Range(float min, float max) => min + Value * (max - min);
@@ -161,7 +155,7 @@ public static class LoadedModManager
 
 public static class ModsConfig
 {
-    public static bool RoyaltyActive, BiotechActive, IdeologyActive;
+    public static bool RoyaltyActive, BiotechActive;
 }
 
 public static class ModLister

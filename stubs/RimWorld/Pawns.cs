@@ -133,7 +133,6 @@ public class Pawn_HealthTracker
 {
     public HediffSet hediffSet = new HediffSet();
     public PawnCapacitiesHandler capacities = new PawnCapacitiesHandler();
-    public void AddHediff(HediffDef def) => hediffSet.hediffs.Add(new Hediff { def = def });
 }
 
 public class PawnCapacitiesHandler

@@ -112,8 +112,6 @@ public partial class Thing
         holdingOwner?.Remove(this);
         Destroyed = true;
     }
-
-    public virtual void Tick() { }
 }
 
 public class ThingWithComps : Thing { }

@@ -37,7 +37,6 @@ public static class Find
     public static LetterStack LetterStack => Current.Game.letterStack;
     public static WindowStack WindowStack => Current.Game.windowStack;
     public static Map CurrentMap => Current.Game.CurrentMap;
-    public static List<Map> Maps => Current.Game.maps;
 }
 
 public class TickManager
