@@ -8,9 +8,9 @@ using RimWorld;
 namespace Verse.AI;
 
 public enum TargetIndex { None, A, B, C }
-public enum PathEndMode { None, OnCell, Touch, ClosestTouch, InteractionCell }
+public enum PathEndMode { None, OnCell, Touch }
 public enum ToilCompleteMode { Undefined, Instant, PatherArrival, Delay, Never }
-public enum JobCondition { None, Ongoing, Succeeded, Incompletable, Errored }
+public enum JobCondition { None, Succeeded, Incompletable }
 
 public class Job
 {
@@ -191,8 +191,6 @@ public abstract class ThinkNode
         return ThinkResult.NoJob;
     }
 }
-
-public class ThinkNode_Priority : ThinkNode { }
 
 public abstract class ThinkNode_Conditional : ThinkNode
 {

@@ -53,7 +53,7 @@ public static partial class RCellFinder
     }
 }
 
-public enum ArtGenerationContext { Outsider, Colony }
+public enum ArtGenerationContext { Outsider }
 
 public static class BookUtility
 {

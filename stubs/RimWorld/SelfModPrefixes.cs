@@ -56,7 +56,7 @@ public static partial class RCellFinder
         c.x >= 0 && c.z >= 0 && c.x < pawn.Map.Size.x && c.z < pawn.Map.Size.z;
 }
 
-public enum Danger { None, Some, Deadly }
+public enum Danger { Some }
 
 public static class TransporterUtility
 {

@@ -13,7 +13,7 @@ public class PlantProperties
 }
 
 [Flags]
-public enum FoodTypeFlags { None = 0, Meat = 1, VegetableOrFruit = 2, Meal = 4, Tree = 8, Plant = 16 }
+public enum FoodTypeFlags { None = 0, Meal = 1, Tree = 2, Plant = 4 }
 
 public class IngestibleProperties
 {

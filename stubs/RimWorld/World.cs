@@ -50,7 +50,7 @@ public class LookTargets
     public static implicit operator LookTargets(Thing t) => new LookTargets { targets = { t } };
 }
 
-public enum WindowLayer { GameUI, Dialog, Super }
+public enum WindowLayer { Dialog }
 
 public abstract class Window
 {
