@@ -64,7 +64,6 @@ public partial class Pawn : ThingWithComps
     public bool IsColonyMech => RaceProps.IsMechanoid && Faction == Faction.OfPlayer;
     public bool AnimalOrWildMan() => RaceProps.Animal || (kindDef?.defName == "WildMan");
     public override string LabelShort => Name?.ToStringShort ?? base.LabelShort;
-    public override string GetUniqueLoadID() => "Thing_" + def.defName + thingIDNumber;
 }
 
 public static class PawnGenerator

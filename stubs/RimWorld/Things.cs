@@ -86,7 +86,7 @@ public partial class Thing
     public bool Destroyed { get; private set; }
     public virtual string LabelShort => def?.label ?? def?.defName;
     public virtual string Label => stackCount > 1 ? $"{LabelShort} x{stackCount}" : LabelShort;
-    public virtual string GetUniqueLoadID() => "Thing_" + def?.defName + thingIDNumber;
+    public string GetUniqueLoadID() => "Thing_" + def?.defName + thingIDNumber;
     public override string ToString() => GetUniqueLoadID();
 
     public virtual void SetFaction(Faction newFaction, Pawn recruiter = null) => factionInt = newFaction;
@@ -191,7 +191,7 @@ public class MapPawns
     private readonly Map map;
     public MapPawns(Map map) { this.map = map; }
     public IEnumerable<Pawn> AllPawnsSpawned => map.listerThings.OfType<Pawn>();
-    public List<Pawn> FreeColonists => AllPawnsSpawned.Where(p => p.IsColonist && !p.IsPrisoner).ToList();
+    public List<Pawn> FreeColonists => AllPawnsSpawned.Where(p => p.IsColonist).ToList();
     public List<Pawn> PawnsInFaction(Faction f) => AllPawnsSpawned.Where(p => p.Faction == f).ToList();
 }
 
