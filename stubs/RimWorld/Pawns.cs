@@ -105,7 +105,7 @@ public class Pawn_InventoryTracker
 
     public void DropAllNearPawn(IntVec3 pos, bool forbid = false, bool unforbid = false)
     {
-        foreach (var t in innerContainer.ToList()) innerContainer.TryDrop(t, pos, pawn.MapHeld);
+        innerContainer.TryDropAll(pos, pawn.MapHeld);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

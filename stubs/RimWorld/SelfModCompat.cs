@@ -1,6 +1,5 @@
 // Part of the stand-in for the game: the methods SelfMod's second set of transpilers rewrite (S10, S14, S20).
 using System.Collections.Generic;
-using System.Linq;
 using System.Runtime.CompilerServices;
 using Verse.AI;
 using Verse;
@@ -12,14 +11,6 @@ public class Frame : Building
     public ThingOwner resourceContainer;
     public ThingDef toBuild;
     public Frame() { resourceContainer = new ThingOwner(this); }
-}
-
-public static class ThingOwnerUtility
-{
-    public static void TryDropAll(this ThingOwner owner, IntVec3 cell, Map map)
-    {
-        foreach (var t in owner.ToList()) owner.TryDrop(t, cell, map);
-    }
 }
 
 public class JobDriver_ConstructFinishFrame : JobDriver

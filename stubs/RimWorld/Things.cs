@@ -138,6 +138,10 @@ public class ThingOwner : List<Thing>
         GenSpawn.Spawn(t, cell, map);
         return true;
     }
+    public void TryDropAll(IntVec3 cell, Map map)
+    {
+        foreach (var t in this.ToList()) TryDrop(t, cell, map);
+    }
 }
 
 public class ThingOwner<T> : ThingOwner where T : Thing
