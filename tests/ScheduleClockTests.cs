@@ -38,14 +38,18 @@ public class ScheduleClockTests
     public void K1_SettingsWindow() => Run(() =>
     {
         (Widgets.TypeInto[0], Widgets.TypeInto[1], Widgets.TypeInto[2], Widgets.TypeInto[3]) = ("20", "255", "0", "0");
+        Widgets.Click.Add(0);
         Draw(mod.DoSettingsWindowContents);
-        Assert.Equal((10, new Color(1, 0, 0)), ((int)S.LineThickness, (Color)S.LineColor));
+        Assert.Equal((false, 10, new Color(1, 0, 0)), ((bool)S.PluginEnabled, (int)S.LineThickness, (Color)S.LineColor));
         (Widgets.SlideTo[0], Widgets.SlideTo[1]) = (0.5f, 0.25f);
         Draw(mod.DoSettingsWindowContents);
         var bar = Draw(mod.DoSettingsWindowContents);
         Assert.Equal("JoySleepWorkAnythingWhiteTex", string.Concat(bar.Select(d => d.text).Distinct()));
         Assert.Equal(bar[0].rect.xMax, bar[^2].rect.x, 3);
         Assert.Equal((new Rect(bar[0].rect.x + bar[0].rect.width / 4, 66, 10, 100), new Color(0.5f, 0, 0)), (bar[^1].rect, bar[^1].color));
+        (Widgets.DragTo[0], Widgets.TypeInto[1]) = (new Color(0, 0, 1), "9");
+        Draw(mod.DoSettingsWindowContents);
+        Assert.Equal(new Color(0, 0, 1), (Color)S.LineColor);
     });
 
     [Fact]

@@ -1,4 +1,4 @@
-// Part of the stand-in for the game: widgets that record what they would draw, one input hook, and the schedule tab.
+// Part of the stand-in for the game: widgets that record what they would draw, input hooks, and the schedule tab.
 using System.Collections.Generic;
 using System.Globalization;
 using System;
@@ -50,22 +50,29 @@ public class Drawn
 public static class Widgets
 {
     public static readonly List<Drawn> Recorded = new List<Drawn>();
-    // The input hook: what a user types into the n-th text field, or where the n-th slider is moved, in the next frame.
+    // The input hooks: what a user types into the n-th text field, where the n-th slider is moved, which checkboxes
+    // are clicked and where the n-th colour wheel is dragged, in the next frame.
     public static readonly Dictionary<int, string> TypeInto = new Dictionary<int, string>();
     public static readonly Dictionary<int, float> SlideTo = new Dictionary<int, float>();
-    private static int fields, sliders;
+    public static readonly HashSet<int> Click = new HashSet<int>();
+    public static readonly Dictionary<int, Color> DragTo = new Dictionary<int, Color>();
+    private static int fields, sliders, checkboxes, wheels;
 
     public static void NewFrame()
     {
         Recorded.Clear();
-        fields = sliders = 0;
+        fields = sliders = checkboxes = wheels = 0;
     }
 
     public static void Record(string kind, Rect rect, string text = null) => Recorded.Add(new Drawn { kind = kind, rect = rect, text = text, color = GUI.color });
 
     public static void Label(Rect rect, string label) => Record("Label", rect, label);
 
-    public static void CheckboxLabeled(Rect rect, string label, ref bool checkOn) => Record("Checkbox", rect, label + ": " + checkOn);
+    public static void CheckboxLabeled(Rect rect, string label, ref bool checkOn)
+    {
+        if (Click.Remove(checkboxes++)) checkOn = !checkOn;
+        Record("Checkbox", rect, label + ": " + checkOn);
+    }
 
     public static void TextFieldNumeric<T>(Rect rect, ref T val, ref string buffer, float min = 0f, float max = 1e9f) where T : struct
     {
@@ -84,8 +91,11 @@ public static class Widgets
         return value;
     }
 
-    public static void HSVColorWheel(Rect rect, ref Color color, ref bool currentlyDragging, float? colorValue = null, string controlName = null) =>
+    public static void HSVColorWheel(Rect rect, ref Color color, ref bool currentlyDragging, float? colorValue = null, string controlName = null)
+    {
+        if (currentlyDragging = DragTo.Remove(wheels++, out Color dragged)) color = dragged;
         Record("ColorWheel", rect, color.ToString());
+    }
 
     public static void DrawBoxSolidWithOutline(Rect rect, Color solidColor, Color outlineColor)
     {
