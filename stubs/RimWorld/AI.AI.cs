@@ -7,18 +7,18 @@ using RimWorld;
 
 namespace Verse.AI;
 
-public enum TargetIndex { None, A, B, C }
+public enum TargetIndex { A, B }
 public enum PathEndMode { None, OnCell, Touch }
-public enum ToilCompleteMode { Undefined, Instant, PatherArrival, Delay, Never }
+public enum ToilCompleteMode { Instant, PatherArrival, Delay, Never }
 public enum JobCondition { None, Succeeded, Incompletable }
 
 public class Job
 {
     public JobDef def;
-    public LocalTargetInfo targetA, targetB, targetC;
+    public LocalTargetInfo targetA, targetB;
     public Bill bill;
     public int count = -1;
-    public LocalTargetInfo GetTarget(TargetIndex ind) => ind == TargetIndex.A ? targetA : ind == TargetIndex.B ? targetB : targetC;
+    public LocalTargetInfo GetTarget(TargetIndex ind) => ind == TargetIndex.A ? targetA : targetB;
 }
 
 public static class JobMaker
@@ -171,9 +171,8 @@ public struct JobIssueParams { }
 public struct ThinkResult
 {
     public Job Job;
-    public ThinkNode SourceNode;
-    public ThinkResult(Job job, ThinkNode sourceNode) { Job = job; SourceNode = sourceNode; }
-    public static ThinkResult NoJob => new ThinkResult(null, null);
+    public ThinkResult(Job job) { Job = job; }
+    public static ThinkResult NoJob => new ThinkResult(null);
     public bool IsValid => Job != null;
 }
 
@@ -202,13 +201,12 @@ public abstract class ThinkNode_Conditional : ThinkNode
 public abstract class ThinkNode_JobGiver : ThinkNode
 {
     protected abstract Job TryGiveJob(Pawn pawn);
-    public override ThinkResult TryIssueJobPackage(Pawn pawn, JobIssueParams jobParams) => new ThinkResult(TryGiveJob(pawn), this);
+    public override ThinkResult TryIssueJobPackage(Pawn pawn, JobIssueParams jobParams) => new ThinkResult(TryGiveJob(pawn));
 }
 
 public class ThinkTreeDef : Def
 {
     public ThinkNode thinkRoot;
-    public string insertTag;
 }
 
 public class Pawn_MindState

@@ -1,5 +1,4 @@
 // Part of the stand-in for the game: jobs, toils, reservations, designations and think trees, run plainly.
-using System.Linq;
 using System.Runtime.CompilerServices;
 using Verse;
 

@@ -23,17 +23,12 @@ public class BillStack
     public IBillGiver billGiver;
     public List<Bill> Bills = new List<Bill>();
     public BillStack(IBillGiver giver) { billGiver = giver; }
-    public void AddBill(Bill bill)
-    {
-        bill.billStack = this;
-        Bills.Add(bill);
-    }
+    public void AddBill(Bill bill) => Bills.Add(bill);
 }
 
 public partial class Bill
 {
     public RecipeDef recipe;
-    public BillStack billStack;
     public IntRange allowedSkillRange = new IntRange(0, 20);
     public Bill(RecipeDef recipe) { this.recipe = recipe; }
 }
@@ -64,15 +59,11 @@ public static class StatWorker_MarketValue
         ((ThingDef)def).baseMarketValue + (stuffDef?.baseMarketValue ?? 0f) * ((ThingDef)def).costStuffCount;
 }
 
-public abstract class WorkGiver
-{
-    public WorkGiverDef def;
-}
+public abstract class WorkGiver { }
 
 public class WorkGiverDef : Def
 {
     public System.Type giverClass;
-    public WorkTypeDef workType;
     private WorkGiver worker;
     public WorkGiver Worker => worker ??= (WorkGiver)System.Activator.CreateInstance(giverClass);
 }

@@ -1,5 +1,4 @@
 // Part of the stand-in for the game: recipes, bills, stats and the bill work giver.
-using System.Linq;
 using RimWorld;
 
 namespace Verse;

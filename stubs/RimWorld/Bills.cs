@@ -1,7 +1,6 @@
 // Part of the stand-in for the game: recipes, bills, stats and the bill work giver.
 using System.Collections.Generic;
 using System.Linq;
-using Verse.AI;
 
 namespace Verse;
 

@@ -1,6 +1,4 @@
 // Part of the stand-in for the game: defs, the def database, logging, translation and mod classes.
-using System.Linq;
-using System.Text.RegularExpressions;
 using System;
 
 namespace RimWorld;

@@ -9,7 +9,7 @@ namespace Verse;
 
 public class Def
 {
-    public string defName = "UnnamedDef", label, description;
+    public string defName = "UnnamedDef", label;
     public override string ToString() => defName;
 }
 
@@ -40,7 +40,6 @@ public static class Log
         Console.WriteLine(kind + text);
     }
     public static void Message(string text) => Add("", text);
-    public static void Warning(string text) => Add("Warning: ", text);
     public static void Error(string text) => Add("Error: ", text);
     public static void ResetMessageCount() { }
 }
@@ -91,7 +90,6 @@ public static class Rand
     private static Random random = new Random();
     public static float Value => (float)random.NextDouble();
     public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
-    public static float Range(float min, float max) => min + Value * (max - min);
     public static bool Chance(float chance) => chance >= 1f || (chance > 0f && Value < chance);
     public static float ValueSeeded(int seed) => (float)new Random(seed).NextDouble();
     public static T RandomElement<T>(this IEnumerable<T> items)

@@ -3,11 +3,11 @@ using Verse;
 
 namespace RimWorld;
 
-[DefOf] public static class ThingDefOf { public static ThingDef Pemmican, Steel, Silver, ComponentIndustrial, Plasteel, Gold, Human; }
+[DefOf] public static class ThingDefOf { public static ThingDef Pemmican, Steel, Silver, ComponentIndustrial, Plasteel, Gold; }
 [DefOf] public static class SkillDefOf { public static SkillDef Melee, Intellectual, Mining, Social, Medicine, Construction; }
 [DefOf] public static class ThoughtDefOf { public static ThoughtDef Rescued, RescuedMeByOfferingHelp; }
 [DefOf] public static class PawnKindDefOf { public static PawnKindDef Colonist, Villager; }
-[DefOf] public static class LetterDefOf { public static LetterDef PositiveEvent, NeutralEvent; }
+[DefOf] public static class LetterDefOf { public static LetterDef PositiveEvent; }
 [DefOf] public static class MessageTypeDefOf { public static MessageTypeDef NeutralEvent; }
 [DefOf] public static class EffecterDefOf { public static EffecterDef Skip_Entry; }
 [DefOf] public static class StatDefOf { public static StatDef MedicalSurgerySuccessChance; }

@@ -9,7 +9,6 @@ public class SkillDef : Def { }
 
 public class SkillRecord
 {
-    public Pawn pawn;
     public SkillDef def;
     public int levelInt;
     public float xpSinceLastLevel;
@@ -27,13 +26,7 @@ public class SkillRecord
 
 public class Pawn_SkillTracker
 {
-    public Pawn pawn;
-    public List<SkillRecord> skills;
-    public Pawn_SkillTracker(Pawn pawn)
-    {
-        this.pawn = pawn;
-        skills = DefDatabase<SkillDef>.AllDefsListForReading.Select(d => new SkillRecord { pawn = pawn, def = d }).ToList();
-    }
+    public List<SkillRecord> skills = DefDatabase<SkillDef>.AllDefsListForReading.Select(d => new SkillRecord { def = d }).ToList();
     public SkillRecord GetSkill(SkillDef def) => skills.Find(s => s.def == def);
 }
 

@@ -77,7 +77,7 @@ public static class PawnGenerator
         if (pawn.RaceProps.Humanlike)
         {
             pawn.story = new Pawn_StoryTracker();
-            pawn.skills = new Pawn_SkillTracker(pawn);
+            pawn.skills = new Pawn_SkillTracker();
             pawn.workSettings = new Pawn_WorkSettings();
             pawn.needs = new Pawn_NeedsTracker(pawn);
             pawn.guest = new Pawn_GuestTracker(pawn);
@@ -87,7 +87,7 @@ public static class PawnGenerator
         pawn.training = pawn.RaceProps.Animal ? new Pawn_TrainingTracker() : null;
         pawn.mindState = new Pawn_MindState(pawn);
         pawn.inventory = new Pawn_InventoryTracker(pawn);
-        pawn.equipment = new Pawn_EquipmentTracker(pawn);
+        pawn.equipment = new Pawn_EquipmentTracker();
         pawn.records = new Pawn_RecordsTracker();
         pawn.health = new Pawn_HealthTracker();
         pawn.pather = new Pawn_PathFollower(pawn);
@@ -117,9 +117,7 @@ public class Pawn_InventoryTracker
 
 public class Pawn_EquipmentTracker
 {
-    public Pawn pawn;
     public ThingWithComps Primary;
-    public Pawn_EquipmentTracker(Pawn pawn) { this.pawn = pawn; }
     public void AddEquipment(ThingWithComps eq)
     {
         eq.holdingOwner?.Remove(eq);
@@ -130,7 +128,6 @@ public class Pawn_EquipmentTracker
 
 public class Pawn_HealthTracker
 {
-    public HediffSet hediffSet = new HediffSet();
     public PawnCapacitiesHandler capacities = new PawnCapacitiesHandler();
 }
 

@@ -2,7 +2,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Verse.AI;
 using Verse;
 
 namespace RimWorld;

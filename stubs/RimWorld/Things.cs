@@ -12,12 +12,9 @@ public struct IntVec3 : IEquatable<IntVec3>
     public int x, y, z;
     public IntVec3(int x, int y, int z) { this.x = x; this.y = y; this.z = z; }
     public static IntVec3 Invalid => new IntVec3(-1000, -1000, -1000);
-    public bool IsValid => y >= 0;
     public bool Equals(IntVec3 o) => x == o.x && y == o.y && z == o.z;
     public override bool Equals(object o) => o is IntVec3 v && Equals(v);
     public override int GetHashCode() => HashCode.Combine(x, y, z);
-    public static bool operator ==(IntVec3 a, IntVec3 b) => a.Equals(b);
-    public static bool operator !=(IntVec3 a, IntVec3 b) => !a.Equals(b);
     public override string ToString() => $"({x}, {y}, {z})";
 }
 

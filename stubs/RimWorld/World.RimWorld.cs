@@ -2,7 +2,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using UnityEngine;
 using Verse;
 
 namespace RimWorld;
@@ -54,7 +53,6 @@ public class LetterDef : Def { }
 
 public class Letter
 {
-    public LetterDef def;
     public TaggedString label;
     public LookTargets lookTargets;
 }
@@ -75,7 +73,7 @@ public class LetterStack
     public List<Letter> LettersListForReading => letters;
     public void ReceiveLetter(Letter let) => letters.Add(let);
     public void ReceiveLetter(TaggedString label, TaggedString text, LetterDef textLetterDef, LookTargets lookTargets = null) =>
-        ReceiveLetter(new ChoiceLetter { label = label, text = text, def = textLetterDef, lookTargets = lookTargets });
+        ReceiveLetter(new ChoiceLetter { label = label, text = text, lookTargets = lookTargets });
     public void RemoveLetter(Letter let) => letters.Remove(let);
 }
 
@@ -83,27 +81,23 @@ public class MessageTypeDef : Def { }
 
 public class Message
 {
-    public string text;
     public LookTargets lookTargets;
-    public MessageTypeDef def;
 }
 
 public static class Messages
 {
     public static readonly List<Message> Live = new List<Message>();
     public static void Message(string text, LookTargets lookTargets, MessageTypeDef def, bool historical = true) =>
-        Live.Add(new Message { text = text, lookTargets = lookTargets, def = def });
+        Live.Add(new Message { lookTargets = lookTargets });
 }
 
 public class ThoughtStage
 {
-    public string label;
     public float baseMoodEffect;
 }
 
 public class ThoughtDef : Def
 {
-    public float durationDays;
     public List<ThoughtStage> stages = new List<ThoughtStage>();
     public static ThoughtDef Named(string defName) => DefDatabase<ThoughtDef>.GetNamed(defName);
 }
@@ -111,13 +105,12 @@ public class ThoughtDef : Def
 public class Thought_Memory
 {
     public ThoughtDef def;
-    public Pawn otherPawn;
 }
 
 public class MemoryThoughtHandler
 {
     public List<Thought_Memory> Memories = new List<Thought_Memory>();
-    public void TryGainMemory(ThoughtDef def, Pawn otherPawn = null) => Memories.Add(new Thought_Memory { def = def, otherPawn = otherPawn });
+    public void TryGainMemory(ThoughtDef def, Pawn otherPawn = null) => Memories.Add(new Thought_Memory { def = def });
 }
 
 public class ThoughtHandler

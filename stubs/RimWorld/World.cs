@@ -12,7 +12,6 @@ public class Game
     public FactionManager factionManager = new FactionManager();
     public LetterStack letterStack = new LetterStack();
     public WindowStack windowStack = new WindowStack();
-    public List<Map> maps = new List<Map>();
     public Map CurrentMap;
 
     // A new game: the player's faction, a hostile and a friendly one, and one map.
@@ -21,7 +20,7 @@ public class Game
         factionManager.Add(new Faction { def = DefDatabase<FactionDef>.GetNamedSilentFail("PlayerColony"), Name = "Colony" });
         factionManager.Add(new Faction { def = DefDatabase<FactionDef>.GetNamedSilentFail("Pirate"), Name = "Pirates", hostile = true });
         factionManager.Add(new Faction { def = DefDatabase<FactionDef>.GetNamedSilentFail("OutlanderCivil"), Name = "Outlanders" });
-        maps.Add(CurrentMap = new Map());
+        CurrentMap = new Map();
     }
 }
 
@@ -54,7 +53,6 @@ public enum WindowLayer { Dialog }
 
 public abstract class Window
 {
-    public WindowLayer layer = WindowLayer.Dialog;
     public virtual void DoWindowContents(Rect inRect) { }
     public void Close() => Find.WindowStack.Windows.Remove(this);
 }
@@ -68,13 +66,11 @@ public class WindowStack
 public class Dialog_MessageBox : Window
 {
     public TaggedString text;
-    public string buttonAText, buttonBText, title;
-    public Action buttonAAction, buttonBAction, acceptAction, cancelAction;
+    public Action buttonAAction, buttonBAction;
     public Dialog_MessageBox(TaggedString text, string buttonAText = null, Action buttonAAction = null, string buttonBText = null, Action buttonBAction = null,
         string title = null, bool buttonADestructive = false, Action acceptAction = null, Action cancelAction = null, WindowLayer layer = WindowLayer.Dialog)
     {
-        this.text = text; this.buttonAText = buttonAText; this.buttonAAction = buttonAAction; this.buttonBText = buttonBText;
-        this.buttonBAction = buttonBAction; this.title = title; this.acceptAction = acceptAction; this.cancelAction = cancelAction; this.layer = layer;
+        this.text = text; this.buttonAAction = buttonAAction; this.buttonBAction = buttonBAction;
     }
 
     // A click on a button runs its action and closes the box, as the game's window does.
