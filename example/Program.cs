@@ -1,4 +1,4 @@
-// The start: boots the stand-in game with the ten mod folders, exactly as the tests do; the log prints as it goes.
+// The start: boots the stand-in game with the ten mod folders (the tests' host also loads stubs/Mods); the log prints as it goes.
 using System;
 using Verse;
 

@@ -12,6 +12,7 @@ public static class Pawn_GetGizmos_Patch
     {
         Pawn master = __instance.Map.mapPawns.FreeColonists.FirstOrDefault();
         __result = __result
+            // Filler command: its closure comes first, so "Go to" is the one SelfMod's transpiler finds (<Postfix>b__1).
             .Append(new Command_Action { defaultLabel = "Follow", action = () => __instance.pather.StartPath(master, PathEndMode.Touch) })
             .Append(new Command_Action { defaultLabel = "Go to", action = () => __instance.pather.StartPath(master.Position, PathEndMode.OnCell) });
     }
