@@ -93,7 +93,8 @@ public static class Widgets
 
     public static void HSVColorWheel(Rect rect, ref Color color, ref bool currentlyDragging, float? colorValue = null, string controlName = null)
     {
-        if (currentlyDragging = DragTo.Remove(wheels++, out Color dragged)) color = dragged;
+        currentlyDragging = DragTo.Remove(wheels++, out Color dragged);
+        if (currentlyDragging) color = dragged;
         Record("ColorWheel", rect, color.ToString());
     }
 
