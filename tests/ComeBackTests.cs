@@ -63,4 +63,25 @@ public class ComeBackTests
         Assert.Equal((Faction.OfPlayer, "Villager"), (v.Faction, v.kindDef.defName));
         Assert.Equal(s.LabelShort + " talked the way out and came home with " + v.LabelShort + ", who joins the colony.", Text);
     }
+
+    [Fact]
+    public void C1_CheckAloneKeepsLetter_FreedPickDropped_NoEntryCellKeepsCaptive()
+    {
+        Current.Game = new Game();
+        var kidnapped = Find.FactionManager.AllFactionsListForReading[1].kidnapped;
+        var p = Held(SkillDefOf.Melee);
+        Find.LetterStack.ReceiveLetter(new ChoiceLetter_RansomDemand { kidnapped = p });
+        Assert.True(Worker.CanFireNow(Parms));
+        Assert.Single(Find.LetterStack.LettersListForReading);
+
+        kidnapped.RemoveKidnappedPawn(p); // ransomed before the incident fires
+        var q = Held(SkillDefOf.Melee);
+        Fire();
+        Assert.Equal((null, Find.CurrentMap), (p.Map, q.Map));
+
+        var r = Held(SkillDefOf.Melee);
+        Find.CurrentMap.Size = new IntVec3(50, 1, 0);
+        Assert.False(Worker.TryExecute(Parms));
+        Assert.Contains(r, kidnapped.KidnappedPawnsListForReading);
+    }
 }

@@ -64,6 +64,8 @@ namespace ComeBackColony
             Map map = (Map)parms.target;
             PawnBackData pawmData = RandomKidnappedColonist();
             if (pawmData == null || pawmData.pawm == null) return false;
+            // Without an entry cell the colonist stays held, so no one is lost.
+            if (!RCellFinder.TryFindRandomPawnEntryCell(out _, map, 0.6f, false, (Predicate<IntVec3>)null)) return false;
             // Clearing here drops the cached pick, so the next firing chooses again.
             candidates.Clear();
             
@@ -71,6 +73,16 @@ namespace ComeBackColony
             // Taken off the kidnapped list before spawning, so the colonist is held and on the map
             // at no point at once.
             faction.kidnapped.RemoveKidnappedPawn(pawmData.pawm);
+            // Ransom letters are removed only once the colonist is really freed.
+            var letters = Find.LetterStack.LettersListForReading;
+            for (int k = 0; k < letters.Count; k++)
+            {
+                var letter2 = letters[k];
+                if (letter2 is ChoiceLetter_RansomDemand letter && letter.kidnapped == pawmData.pawm)
+                {
+                    Find.LetterStack.RemoveLetter(letter);
+                }
+            }
             var pawns = map.mapPawns.FreeColonists;
             foreach (var item in pawns)
             {
@@ -164,10 +176,10 @@ namespace ComeBackColony
 
         private PawnBackData RandomKidnappedColonist()
         {
-            // A candidate already marked back is reused, so repeated calls return the same
-            // colonist until the list is cleared.
+            // A candidate already marked back is reused while still held, so repeated calls return
+            // the same colonist until the list is cleared or the colonist is freed another way.
             var cache = candidates.Find(c => c.back);
-            if (cache != null && cache.pawm != null)
+            if (cache != null && cache.pawm != null && FactionWhichKidnapped(cache.pawm) != null)
             {
                 return cache;
             }
@@ -223,21 +235,6 @@ namespace ComeBackColony
                             result = item;
                             break;
                         }
-                    }
-                }
-            }
-
-            // Ransom letters are removed as soon as a colonist is chosen, including when this runs
-            // from CanFireNowSub.
-            if (result != null)
-            {
-                var letters = Find.LetterStack.LettersListForReading;
-                for (int k = 0; k < letters.Count; k++)
-                {
-                    var letter2 = letters[k];
-                    if (letter2 is ChoiceLetter_RansomDemand letter && letter.kidnapped == result.pawm)
-                    {
-                        Find.LetterStack.RemoveLetter(letter);
                     }
                 }
             }
