@@ -38,6 +38,10 @@ public class SurgeonAndRecruitTests
         Assert.Null(giver.JobOnThing(poor, patient));
         Assert.NotNull(giver.JobOnThing(good, patient));
         Assert.StartsWith($"Pawn '{good.Name}' has '0.8", Log.Messages.Last());
+        // The best doctor as the patient leaves the surgery to the next best.
+        var best = Doctor(15);
+        best.BillStack.AddBill(new Bill(DefDatabase<RecipeDef>.GetNamed("Surgery")));
+        Assert.NotNull(giver.JobOnThing(good, best));
 
         // Left alone: forced, mech, no surgery.
         Assert.NotNull(giver.JobOnThing(poor, patient, true));

@@ -67,7 +67,7 @@ namespace QualitySurgeon
 
             var map = pawn.Map;
 
-            var bestDoctor = getBestDoctorOnMap(map, recipe);
+            var bestDoctor = getBestDoctorOnMap(map, recipe, patient);
 
             // With no qualifying doctor the best is null, so every pawn is refused.
             if (pawn != bestDoctor)
@@ -78,12 +78,12 @@ namespace QualitySurgeon
             return false;
         }
 
-        private static Pawn getBestDoctorOnMap(Map currentMap, RecipeDef recipe)
+        private static Pawn getBestDoctorOnMap(Map currentMap, RecipeDef recipe, Pawn patient)
         {
             // The query is lazy, so the loop, each Count call and FirstOrDefault evaluate it
-            // again. Ties keep faction list order.
+            // again. Ties keep faction list order. The patient can't operate, so never counts.
             var pawns = currentMap.mapPawns.PawnsInFaction(Faction.OfPlayer)
-                .Where(p => recipe.PawnSatisfiesSkillRequirements(p) && checkPawn(p))
+                .Where(p => p != patient && recipe.PawnSatisfiesSkillRequirements(p) && checkPawn(p))
                 .OrderByDescending(p => p.GetStatValue(StatDefOf.MedicalSurgerySuccessChance));
 
             var sb = new StringBuilder();
