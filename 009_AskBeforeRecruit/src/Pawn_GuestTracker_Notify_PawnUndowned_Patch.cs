@@ -15,7 +15,7 @@ namespace AskBeforeRecruit
             // The pawn must be humanlike, not a prisoner, and spawned directly or inside something
             // spawned. Its host faction must be the player's, or it must be a wild man in a
             // player-owned bed.
-            if (__instance.pawn.RaceProps.Humanlike && (FactionUtility.IsPlayerSafe(__instance.HostFaction) || (WildManUtility.IsWildMan(__instance.pawn) && RestUtility.InBed(__instance.pawn) && ((Thing)RestUtility.CurrentBed(__instance.pawn)).Faction == Faction.OfPlayer)) && !__instance.IsPrisoner && ((Thing)__instance.pawn).SpawnedOrAnyParentSpawned)
+            if (__instance.pawn.RaceProps.Humanlike && (__instance.HostFaction.IsPlayerSafe() || (__instance.pawn.IsWildMan() && __instance.pawn.InBed() && __instance.pawn.CurrentBed().Faction == Faction.OfPlayer)) && !__instance.IsPrisoner && __instance.pawn.SpawnedOrAnyParentSpawned)
             {
                 // If thought needed, gain it immediately
                 if (__instance.getRescuedThoughtOnUndownedBecauseOfPlayer && __instance.pawn.needs?.mood != null)
@@ -24,11 +24,11 @@ namespace AskBeforeRecruit
                     __instance.pawn.needs.mood.thoughts.memories.TryGainMemory(ThoughtDefOf.Rescued);
                 }
                 // Only proceed if the pawn can join colony
-                if (((Thing)__instance.pawn).Faction == null || ((Thing)__instance.pawn).Faction.def.rescueesCanJoin)
+                if (__instance.pawn.Faction == null || __instance.pawn.Faction.def.rescueesCanJoin)
                 {
                     // MapHeld also covers a pawn held in a container. The spawned check above
                     // guarantees there is a map.
-                    Map mapHeld = ((Thing)__instance.pawn).MapHeld;
+                    Map mapHeld = __instance.pawn.MapHeld;
                     // The join chance is 0.5 in safe outdoor conditions. It rises to 1 when the
                     // outdoor temperature is unsafe, toxic fallout is active, or noxious haze is
                     // active (checked only with Biotech).
@@ -36,19 +36,19 @@ namespace AskBeforeRecruit
                     // The roll is seeded by thingIDNumber, so a given pawn always rolls the same
                     // value. For example, with a chance of 0.5, a roll of 0.7 means no dialog
                     // appears.
-                    if (Rand.ValueSeeded(((Thing)__instance.pawn).thingIDNumber ^ 8976612) < num)
+                    if (Rand.ValueSeeded(__instance.pawn.thingIDNumber ^ 8976612) < num)
                     {
                         // No has no callback, so the pawn keeps its current faction and guest
                         // status.
-                        Find.WindowStack.Add((Window)new Dialog_MessageBox((TaggedString)"PawnJoinConfirmationMessage".Translate(__instance.pawn.Named("PAWN")), "Yes".Translate(), (System.Action)(() =>
+                        Find.WindowStack.Add(new Dialog_MessageBox("PawnJoinConfirmationMessage".Translate(__instance.pawn.Named("PAWN")), "Yes".Translate(), () =>
                         {
-                            ((Thing)__instance.pawn).SetFaction(Faction.OfPlayer, (Pawn)null);
-                            Find.LetterStack.ReceiveLetter("LetterLabelRescueeJoins".Translate(__instance.pawn.Named("PAWN")), "LetterRescueeJoins".Translate(__instance.pawn.Named("PAWN")), LetterDefOf.PositiveEvent, (LookTargets)(Thing)__instance.pawn);
-                        }), "No".Translate(), (System.Action)null, (string)null, false, (System.Action)null, (System.Action)null, WindowLayer.Dialog));
+                            __instance.pawn.SetFaction(Faction.OfPlayer, null);
+                            Find.LetterStack.ReceiveLetter("LetterLabelRescueeJoins".Translate(__instance.pawn.Named("PAWN")), "LetterRescueeJoins".Translate(__instance.pawn.Named("PAWN")), LetterDefOf.PositiveEvent, __instance.pawn);
+                        }, "No".Translate(), null, null, false, null, null, WindowLayer.Dialog));
                     }
                     else
                     {
-                        Messages.Message((string)"MessageRescueeDidntJoin".Translate().AdjustedFor(__instance.pawn), (LookTargets)(Thing)__instance.pawn, MessageTypeDefOf.NeutralEvent);
+                        Messages.Message("MessageRescueeDidntJoin".Translate().AdjustedFor(__instance.pawn), __instance.pawn, MessageTypeDefOf.NeutralEvent);
                     }
                 }
             }

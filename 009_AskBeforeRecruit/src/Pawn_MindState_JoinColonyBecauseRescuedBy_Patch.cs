@@ -21,7 +21,7 @@ namespace AskBeforeRecruit
             {
                 // The dialog does not block. Both callbacks run later, when the player clicks, and
                 // read __instance and by at that moment.
-                Find.WindowStack.Add((Window)new Dialog_MessageBox((TaggedString)"PawnJoinConfirmationMessage".Translate(__instance.pawn.Named("PAWN")), "Yes".Translate(), (System.Action)(() =>
+                Find.WindowStack.Add(new Dialog_MessageBox("PawnJoinConfirmationMessage".Translate(__instance.pawn.Named("PAWN")), "Yes".Translate(), () =>
                 {
                     InteractionWorker_RecruitAttempt.DoRecruit(by, __instance.pawn, false);
                     // Pawns without needs or mood get no thoughts, but recruitment still goes
@@ -31,8 +31,8 @@ namespace AskBeforeRecruit
                         __instance.pawn.needs.mood.thoughts.memories.TryGainMemory(ThoughtDefOf.Rescued);
                         __instance.pawn.needs.mood.thoughts.memories.TryGainMemory(ThoughtDefOf.RescuedMeByOfferingHelp, by);
                     }
-                    Find.LetterStack.ReceiveLetter((TaggedString)"LetterLabelRescueQuestFinished".Translate(), "LetterRescueQuestFinished".Translate(__instance.pawn.Named("PAWN")).AdjustedFor(__instance.pawn).CapitalizeFirst(), LetterDefOf.PositiveEvent, (LookTargets)(Thing)__instance.pawn);
-                }), "No".Translate(), (System.Action)(() =>
+                    Find.LetterStack.ReceiveLetter("LetterLabelRescueQuestFinished".Translate(), "LetterRescueQuestFinished".Translate(__instance.pawn.Named("PAWN")).AdjustedFor(__instance.pawn).CapitalizeFirst(), LetterDefOf.PositiveEvent, __instance.pawn);
+                }, "No".Translate(), () =>
                 {
                     if (__instance.pawn.needs != null && __instance.pawn.needs.mood != null)
                     {
@@ -41,9 +41,9 @@ namespace AskBeforeRecruit
                     }
                     // Declining clears both the host faction and the pawn's own faction, so the
                     // pawn becomes neutral instead of a guest.
-                    __instance.pawn.guest.SetGuestStatus((Faction)null);
-                    ((Thing)__instance.pawn).SetFaction((Faction)null);
-                }), (string)null, false, (System.Action)null, (System.Action)null, WindowLayer.Dialog));
+                    __instance.pawn.guest.SetGuestStatus(null);
+                    __instance.pawn.SetFaction(null);
+                }, null, false, null, null, WindowLayer.Dialog));
             }
             // Skip original method
             return false;
