@@ -50,7 +50,7 @@ namespace ComeBackColony
 
                 // Zero weight when no humanlike player colonist is held, so the incident is never
                 // drawn then.
-                if (!list.Any<Pawn>())
+                if (!list.Any())
                 {
                     return 0f;
                 }
@@ -62,23 +62,22 @@ namespace ComeBackColony
         protected override bool TryExecuteWorker(IncidentParms parms)
         {
             Map map = (Map)parms.target;
-            PawnBackData pawmData = RandomKidnappedColonist();
-            if (pawmData == null || pawmData.pawm == null) return false;
+            PawnBackData pawnData = RandomKidnappedColonist();
+            if (pawnData == null || pawnData.pawn == null) return false;
             // Without an entry cell the colonist stays held, so no one is lost.
-            if (!RCellFinder.TryFindRandomPawnEntryCell(out _, map, 0.6f, false, (Predicate<IntVec3>)null)) return false;
+            if (!RCellFinder.TryFindRandomPawnEntryCell(out _, map, 0.6f, false, null)) return false;
             // Clearing here drops the cached pick, so the next firing chooses again.
             candidates.Clear();
             
-            Faction faction = FactionWhichKidnapped(pawmData.pawm);
+            Faction faction = FactionWhichKidnapped(pawnData.pawn);
             // Taken off the kidnapped list before spawning, so the colonist is held and on the map
             // at no point at once.
-            faction.kidnapped.RemoveKidnappedPawn(pawmData.pawm);
+            faction.kidnapped.RemoveKidnappedPawn(pawnData.pawn);
             // Ransom letters are removed only once the colonist is really freed.
             var letters = Find.LetterStack.LettersListForReading;
             for (int k = 0; k < letters.Count; k++)
             {
-                var letter2 = letters[k];
-                if (letter2 is ChoiceLetter_RansomDemand letter && letter.kidnapped == pawmData.pawm)
+                if (letters[k] is ChoiceLetter_RansomDemand letter && letter.kidnapped == pawnData.pawn)
                 {
                     Find.LetterStack.RemoveLetter(letter);
                 }
@@ -89,15 +88,15 @@ namespace ComeBackColony
                 item.needs.mood.thoughts.memories.TryGainMemory(ThoughtDef.Named("CBC_HappyWithComing"));
             }
             
-            if (pawmData.skill != null)
+            if (pawnData.skill != null)
             {
                 // The Pawn is wrapped by the implicit conversion into a new PawnBackData holding
                 // only the pawn.
-                ComeBack(pawmData.pawm, pawmData.skill, map);
+                ComeBack(pawnData.pawn, pawnData.skill, map);
             }
             else
             {
-                ComeBackBySkip(pawmData.pawm, pawmData.ability, map);
+                ComeBackBySkip(pawnData.pawn, pawnData.ability, map);
             }
 
             return true;
@@ -107,15 +106,15 @@ namespace ComeBackColony
         {
             // Social yields an empty list, so nothing is added to the inventory.
             List<Thing> loots = GetLoots(skill);
-            if (loots.Any<Thing>())
+            if (loots.Any())
             {
-                pawn.pawm.inventory.innerContainer.TryAddRangeOrTransfer(loots, true, false);
+                pawn.pawn.inventory.innerContainer.TryAddRangeOrTransfer(loots, true, false);
             }
             IntVec3 intVec;
             // When no entry cell is found, nothing is spawned and no letter is sent.
-            if (RCellFinder.TryFindRandomPawnEntryCell(out intVec, map, 0.6f, false, (Predicate<IntVec3>)null))
+            if (RCellFinder.TryFindRandomPawnEntryCell(out intVec, map, 0.6f, false, null))
             {
-                GenSpawn.Spawn(pawn.pawm, intVec, map);
+                GenSpawn.Spawn(pawn.pawn, intVec, map);
                 
                 Faction friend = Find.FactionManager.RandomNonHostileFaction();
                 if (skill == SkillDefOf.Social)
@@ -123,11 +122,11 @@ namespace ComeBackColony
                     // The recruit is generated for the player faction and spawns on the same entry
                     // cell.
                     var item = (Pawn)GenSpawn.Spawn(PawnGenerator.GeneratePawn(PawnKindDefOf.Villager, Find.FactionManager.OfPlayer), intVec, map);
-                    Find.LetterStack.ReceiveLetter("PawnComeBackColony".Translate(pawn.pawm.Label), ("PawnBack_" + skill.defName).Translate().Formatted(pawn.pawm.Named("Backer"), item.Named("Backer2")), LetterDefOf.PositiveEvent, pawn.pawm);
+                    Find.LetterStack.ReceiveLetter("PawnComeBackColony".Translate(pawn.pawn.Label), ("PawnBack_" + skill.defName).Translate().Formatted(pawn.pawn.Named("Backer"), item.Named("Backer2")), LetterDefOf.PositiveEvent, pawn.pawn);
                 }
                 else
                 {
-                    Find.LetterStack.ReceiveLetter("PawnComeBackColony".Translate(pawn.pawm.Label), ("PawnBack_" + skill.defName).Translate().Formatted(pawn.pawm.Named("Backer"), friend.Named("Faction")), LetterDefOf.PositiveEvent, pawn.pawm);
+                    Find.LetterStack.ReceiveLetter("PawnComeBackColony".Translate(pawn.pawn.Label), ("PawnBack_" + skill.defName).Translate().Formatted(pawn.pawn.Named("Backer"), friend.Named("Faction")), LetterDefOf.PositiveEvent, pawn.pawn);
                 }
             }
         }
@@ -146,17 +145,17 @@ namespace ComeBackColony
                     loots.Add(BookUtility.MakeBook(ArtGenerationContext.Outsider));
                     break;
                 case "Mining":
-                    List<ThingDefCountClass> nn = new();
-                    nn.Add(new(ThingDefOf.Steel, 75));
-                    nn.Add(new(ThingDefOf.Silver, 250));
-                    nn.Add(new(ThingDefOf.ComponentIndustrial, 10));
-                    nn.Add(new(ThingDefOf.Plasteel, 20));
-                    nn.Add(new(ThingDefOf.Gold, 10));
+                    List<ThingDefCountClass> stacks = new();
+                    stacks.Add(new(ThingDefOf.Steel, 75));
+                    stacks.Add(new(ThingDefOf.Silver, 250));
+                    stacks.Add(new(ThingDefOf.ComponentIndustrial, 10));
+                    stacks.Add(new(ThingDefOf.Plasteel, 20));
+                    stacks.Add(new(ThingDefOf.Gold, 10));
                     // One of five equally likely stacks, for example 250 silver.
-                    var n = nn.RandomElement();
-                    Thing thing4 = ThingMaker.MakeThing(n.thingDef);
-                    thing4.stackCount = n.count;
-                    loots.Add(thing4);
+                    var stack = stacks.RandomElement();
+                    Thing loot = ThingMaker.MakeThing(stack.thingDef);
+                    loot.stackCount = stack.count;
+                    loots.Add(loot);
                     break;
             }
             return loots;
@@ -165,12 +164,12 @@ namespace ComeBackColony
         public void ComeBackBySkip(PawnBackData pawn, Ability ability, Map map)
         {
             IntVec3 intVec;
-            if (RCellFinder.TryFindRandomPawnEntryCell(out intVec, map, 0.6f, false, (Predicate<IntVec3>)null))
+            if (RCellFinder.TryFindRandomPawnEntryCell(out intVec, map, 0.6f, false, null))
             {
-                GenSpawn.Spawn(pawn.pawm, intVec, map);
+                GenSpawn.Spawn(pawn.pawn, intVec, map);
                 // The skip effect is kept alive for TimeoutTicks ticks at the entry cell.
                 ability.AddEffecterToMaintain(EffecterDefOf.Skip_Entry.Spawn(intVec, map, 1f), intVec, TimeoutTicks);
-                Find.LetterStack.ReceiveLetter("PawnComeBackColony".Translate(pawn.pawm.Label), "PawnSkipToHome".Translate().Formatted(pawn.pawm.Named("Backer")), LetterDefOf.PositiveEvent, pawn.pawm);
+                Find.LetterStack.ReceiveLetter("PawnComeBackColony".Translate(pawn.pawn.Label), "PawnSkipToHome".Translate().Formatted(pawn.pawn.Named("Backer")), LetterDefOf.PositiveEvent, pawn.pawn);
             }
         }
 
@@ -179,7 +178,7 @@ namespace ComeBackColony
             // A candidate already marked back is reused while still held, so repeated calls return
             // the same colonist until the list is cleared or the colonist is freed another way.
             var cache = candidates.Find(c => c.back);
-            if (cache != null && cache.pawm != null && FactionWhichKidnapped(cache.pawm) != null)
+            if (cache != null && cache.pawn != null && FactionWhichKidnapped(cache.pawn) != null)
             {
                 return cache;
             }
@@ -206,7 +205,7 @@ namespace ComeBackColony
             {
                 foreach (var item in candidates)
                 {
-                    Ability ability = item.pawm.abilities.abilities.Find(a => a.def.defName == "Farskip" || a.def.defName == "Skip");
+                    Ability ability = item.pawn.abilities.abilities.Find(a => a.def.defName == "Farskip" || a.def.defName == "Skip");
                     if (ability != null)
                     {
                         result = item;
@@ -246,8 +245,7 @@ namespace ComeBackColony
         {
             // Chance is level × 5%: level 10 gives 50%, level 20 gives 100%, level 0 never
             // succeeds.
-            bool flag = Rand.Chance(pawn.pawm.skills.GetSkill(skill).Level * 0.05f);
-            if (flag)
+            if (Rand.Chance(pawn.pawn.skills.GetSkill(skill).Level * 0.05f))
             {
                 pawn.skill = skill;
                 pawn.back = true;
@@ -264,7 +262,7 @@ namespace ComeBackColony
 
     public class PawnBackData
     {
-        public Pawn pawm;
+        public Pawn pawn;
 
         public SkillDef skill;
 
@@ -277,7 +275,7 @@ namespace ComeBackColony
 
         public static implicit operator PawnBackData(Pawn p) => new()
         {
-            pawm = p
+            pawn = p
         };
     }
 }
