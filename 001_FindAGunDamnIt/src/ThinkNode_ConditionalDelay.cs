@@ -15,14 +15,14 @@ namespace FindAGunDamnIt
         protected override bool Satisfied(Pawn pawn)
         {
             string key = GetKey(pawn);
-            int t;
+            int readyTick;
             // A pawn seen for the first time only gets a wait scheduled, so it is never satisfied
             // on that call.
-            if (delays.TryGetValue(key, out t))
+            if (delays.TryGetValue(key, out readyTick))
             {
-                int rtick = Find.TickManager.TicksGame;
+                int now = Find.TickManager.TicksGame;
                 // Re-arm before returning, so the condition holds once per wait.
-                if (rtick > t)
+                if (now > readyTick)
                 {
                     AddDelay(key);
                     return true;
