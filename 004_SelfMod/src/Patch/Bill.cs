@@ -54,7 +54,7 @@ namespace SelfMod.Patch {
                     var code = list[i];
                     // The label goes on the instruction right after the SkillRecord.Learn call, so
                     // a null skills value skips learning.
-                    if (i - 1 > -1 && list[i - 1].Calls(mi_SkillRecord_Learn)) {
+                    if (i > 0 && list[i - 1].Calls(mi_SkillRecord_Learn)) {
                         yield return code.WithLabels(label);
                     } else {
                         yield return code;

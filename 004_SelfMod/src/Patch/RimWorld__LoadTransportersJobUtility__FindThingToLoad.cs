@@ -23,9 +23,8 @@ namespace SelfMod.Patch
         internal static IEnumerable<CodeInstruction> Transpiler(IEnumerable<CodeInstruction> instructions)
         {
             MethodInfo miIsColonist = AccessTools.PropertyGetter(typeof(Pawn), "IsColonist");
-            MethodInfo miIsHumanlike = AccessTools.PropertyGetter(typeof(Pawn), "RaceProps");
-            MethodInfo miIsRoamingAnimal = AccessTools.PropertyGetter(typeof(RaceProperties), "Humanlike");
-            MethodInfo call = AccessTools.DeclaredMethod(typeof(RimWorld__LoadTransportersJobUtility__FindThingToLoad), "NotIntelligentAnimal");
+            MethodInfo miRaceProps = AccessTools.PropertyGetter(typeof(Pawn), "RaceProps");
+            MethodInfo miHumanlike = AccessTools.PropertyGetter(typeof(RaceProperties), "Humanlike");
 
             List<CodeInstruction> il = instructions.ToList();
             int hook = -1;
@@ -56,8 +55,8 @@ namespace SelfMod.Patch
                 if (i == hook)
                 {
                     yield return new CodeInstruction(OpCodes.Ldloc, 14);
-                    yield return new CodeInstruction(OpCodes.Call, miIsHumanlike);
-                    yield return new CodeInstruction(OpCodes.Call, miIsRoamingAnimal);
+                    yield return new CodeInstruction(OpCodes.Call, miRaceProps);
+                    yield return new CodeInstruction(OpCodes.Call, miHumanlike);
                     yield return new CodeInstruction(OpCodes.Brtrue_S, hookLabel);
 
                 }

@@ -14,10 +14,10 @@ namespace SelfMod.Patch
         internal static BodyTypeDef femaleBB;
         static Verse__PawnRenderer__DrawBodyApparel()
         {
-            var l = LoadedModManager.RunningModsListForReading;
+            var runningMods = LoadedModManager.RunningModsListForReading;
             // The patches apply only when mod names containing both strings are loaded, compared
             // without regard to case.
-            if (l.Find(x => x.Name.IndexOf("OTY_NUDE", StringComparison.OrdinalIgnoreCase) != -1) != null && l.Find(x => x.Name.IndexOf("FemaleBB", StringComparison.OrdinalIgnoreCase) != -1) != null)
+            if (runningMods.Find(x => x.Name.IndexOf("OTY_NUDE", StringComparison.OrdinalIgnoreCase) != -1) != null && runningMods.Find(x => x.Name.IndexOf("FemaleBB", StringComparison.OrdinalIgnoreCase) != -1) != null)
             {
                 List<MethodInfo> methods = new List<MethodInfo>
                 {
@@ -40,16 +40,16 @@ namespace SelfMod.Patch
         }
         internal static IEnumerable<CodeInstruction> Transpiler(IEnumerable<CodeInstruction> instructions)
         {
-            var loadsBodyType = AccessTools.DeclaredField(typeof(Pawn_StoryTracker),"bodyType");
-            var calls = AccessTools.DeclaredMethod(typeof(Verse__PawnRenderer__DrawBodyApparel),"Check");
+            var f_Pawn_StoryTracker_bodyType = AccessTools.DeclaredField(typeof(Pawn_StoryTracker),"bodyType");
+            var m_Check = AccessTools.DeclaredMethod(typeof(Verse__PawnRenderer__DrawBodyApparel),"Check");
 
             foreach (var i in instructions)
             {
                 yield return i;
                 // Check takes the loaded body type and pushes one back, so the stack depth after
                 // each bodyType load is unchanged.
-                if (i.LoadsField(loadsBodyType))
-                    yield return new CodeInstruction(OpCodes.Call, calls);
+                if (i.LoadsField(f_Pawn_StoryTracker_bodyType))
+                    yield return new CodeInstruction(OpCodes.Call, m_Check);
             }
         }
         /// <summary>
