@@ -11,27 +11,27 @@ namespace ShowStorageOnBuilding
     {
         internal static IEnumerable<CodeInstruction> Transpiler(IEnumerable<CodeInstruction> instructions, ILGenerator il)
         {
-            var method0 = AccessTools.DeclaredMethod(typeof(ResourceCounter), nameof(ResourceCounter.GetCount));
-            var method1 = AccessTools.DeclaredMethod(typeof(RimWorld__Designator_Build__DrawPlaceMouseAttachments), nameof(Combine));
+            var miGetCount = AccessTools.DeclaredMethod(typeof(ResourceCounter), nameof(ResourceCounter.GetCount));
+            var miCombine = AccessTools.DeclaredMethod(typeof(RimWorld__Designator_Build__DrawPlaceMouseAttachments), nameof(Combine));
 
             var list = instructions.ToList();
-            var local = il.DeclareLocal(typeof(int));
+            var count = il.DeclareLocal(typeof(int));
             for (var i = 0; i < list.Count; i++)
             {
                 var code = list[i];
                 yield return code;
-                if (code.Calls(method0))
+                if (code.Calls(miGetCount))
                 {
                     // Save the count, rewrite local 9 as text/count, then reload the count so the
                     // stack is left exactly as GetCount left it.
-                    yield return new CodeInstruction(OpCodes.Stloc, local);
+                    yield return new CodeInstruction(OpCodes.Stloc, count);
                     // Local 9 must hold a string here, since Combine takes it as its first
                     // argument.
                     yield return new CodeInstruction(OpCodes.Ldloc_S, 9);
-                    yield return new CodeInstruction(OpCodes.Ldloc, local);
-                    yield return new CodeInstruction(OpCodes.Call, method1);
+                    yield return new CodeInstruction(OpCodes.Ldloc, count);
+                    yield return new CodeInstruction(OpCodes.Call, miCombine);
                     yield return new CodeInstruction(OpCodes.Stloc_S, 9);
-                    yield return new CodeInstruction(OpCodes.Ldloc, local);
+                    yield return new CodeInstruction(OpCodes.Ldloc, count);
                 }
             }
         }
