@@ -49,7 +49,7 @@ namespace ScheduleClock
         /// This is the value (V of HSV) given to the colour wheel and shown on the slider. It is
         /// re-derived from the colour after each change.
         /// </summary>
-        private float lumositySliderValue = 1f;
+        private float luminositySliderValue = 1f;
 
 
         public static ScheduleClockModSettings Settings { get; private set; }
@@ -91,7 +91,7 @@ namespace ScheduleClock
                     Settings.LineColor = rgb;
 
                     rgb.ToRGBInt(out int r, out int g, out int b);
-                    Color.RGBToHSV(rgb, out _, out _, out lumositySliderValue);
+                    Color.RGBToHSV(rgb, out _, out _, out luminositySliderValue);
 
                     colorBufferRed = r.ToString();
                     colorBufferGrn = g.ToString();
@@ -144,23 +144,23 @@ namespace ScheduleClock
                         grn = color_row.NewRow(30f),
                         blu = color_row.NewRow(30f);
 
-            Widgets.HSVColorWheel(wheel, ref color, ref colorWheelDragging, lumositySliderValue, "scheduleclocksettings_colorwheel");
+            Widgets.HSVColorWheel(wheel, ref color, ref colorWheelDragging, luminositySliderValue, "scheduleclocksettings_colorwheel");
 
             // While dragging, every frame counts as a change, so the settings follow the wheel
             // live.
             if (colorWheelDragging)
                 colorChanged = true;
 
-            float tempSlider = Widgets.HorizontalSlider(slider, lumositySliderValue, 0f, 1f);
+            float tempSlider = Widgets.HorizontalSlider(slider, luminositySliderValue, 0f, 1f);
             // Only a moved slider rewrites the colour. Hue and saturation are kept and only the
             // value is replaced.
-            if (tempSlider != lumositySliderValue)
+            if (tempSlider != luminositySliderValue)
             {
                 Color.RGBToHSV(color, out float hue, out float sat, out _);
 
                 color = Color.HSVToRGB(hue, sat, tempSlider);
 
-                lumositySliderValue = tempSlider;
+                luminositySliderValue = tempSlider;
                 colorChanged = true;
             }
 
