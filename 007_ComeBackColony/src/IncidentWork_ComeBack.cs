@@ -121,8 +121,8 @@ namespace ComeBackColony
                 {
                     // The recruit is generated for the player faction and spawns on the same entry
                     // cell.
-                    var item = (Pawn)GenSpawn.Spawn(PawnGenerator.GeneratePawn(PawnKindDefOf.Villager, Find.FactionManager.OfPlayer), intVec, map);
-                    Find.LetterStack.ReceiveLetter("PawnComeBackColony".Translate(pawn.pawn.Label), ("PawnBack_" + skill.defName).Translate().Formatted(pawn.pawn.Named("Backer"), item.Named("Backer2")), LetterDefOf.PositiveEvent, pawn.pawn);
+                    var recruit = GenSpawn.Spawn(PawnGenerator.GeneratePawn(PawnKindDefOf.Villager, Find.FactionManager.OfPlayer), intVec, map);
+                    Find.LetterStack.ReceiveLetter("PawnComeBackColony".Translate(pawn.pawn.Label), ("PawnBack_" + skill.defName).Translate().Formatted(pawn.pawn.Named("Backer"), recruit.Named("Backer2")), LetterDefOf.PositiveEvent, pawn.pawn);
                 }
                 else
                 {
